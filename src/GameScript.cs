@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using LitJson;
 using System.Linq;
 
-public class GameScript {
+public class GameScript : MonoBehaviour {
 	
 	
 	public enum type {server=0,client=1};
