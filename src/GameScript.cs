@@ -124,6 +124,7 @@ public class GameScript : MonoBehaviour {
                    
 					Debug.Log(TAG + "removing player "+players.players[i].playername);
 					removePlayer(players.players[i],true);
+					i--;
 			}
 		}
 		this.jplayers = players.players;	
