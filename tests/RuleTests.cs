@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Xunit;
 
 public class RuleTests
@@ -24,7 +25,7 @@ public class RuleTests
 		Phones phones = Phones.Started("ann", "bob", "cat");
 		phones.Send("ann", "Attempt", "{\"id\":0,\"answer\":1}");
 		phones.Send("cat", "Attempt", "{\"id\":2,\"answer\":1}");
-		var players = phones.Players(5, "cat");
+		List<playerInfo.PlayerData> players = phones.Players(5, "cat");
 		Assert.Equal(1, players[0].puz.rank);
 		Assert.Equal(2, players[1].puz.rank);
 		Assert.Equal(1, players[2].puz.rank);
