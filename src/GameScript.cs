@@ -93,7 +93,7 @@ public class GameScript : MonoBehaviour {
 		card.score = score;
 		string JSON = LitJson.JsonMapper.ToJson(card);
 		FileInfo theSourceFile = new FileInfo(local.ScoreDir);
-		if (theSourceFile.Exists)
+		if (theSourceFile.Directory.Exists)
 		{
 			StreamWriter writer  = theSourceFile.CreateText();
 			writer.WriteLine(JSON);
@@ -786,7 +786,7 @@ public class GameScript : MonoBehaviour {
 	
 	public void setGameName(string name)
 	{
-		this.gamename = "123";
+		this.gamename = name;
 	}
 	
 	
@@ -1070,6 +1070,10 @@ public class GameScript : MonoBehaviour {
 		if(players.players.Count == 1)
 		{
 			TimeOut();
+		}
+		else
+		{
+			manager.StartCoroutine(wait.run());
 		}
 	}
 	

@@ -47,11 +47,13 @@ public class JobTests
 	}
 
 	[Fact]
-	public void DetectivesStartAndAloneTheTimeoutMovesTheTurn()
+	public void DetectivesStartAndTheTimeoutMovesTheTurn()
 	{
 		Phones phones = Phones.Started("ann", "bob");
 		phones.Send("bob", "DetectiveStart");
 		Assert.Equal("ann:3 bob:3", phones.Codes());
+		phones.Send("bob", "botDone");
+		Assert.Equal("ann:3 bob:3 ann:2 bob:2", phones.Codes());
 		Phones alone = Phones.Started("cat");
 		alone.Send("cat", "botDone");
 		Assert.Equal("cat:3 cat:2", alone.Codes());
@@ -169,14 +171,11 @@ public class JobTests
 	}
 
 	[Fact]
-	public void TheScoreCardIsWrittenOnlyToAnExistingScoreFile()
+	public void TheScoreCardIsWrittenToTheNewScoreFile()
 	{
 		Phones phones = Phones.Started("ann", "bob");
 		phones.Send("ann", "Attempt", "{\"id\":0,\"answer\":1}");
 		string file = phones.Players(5, "ann")[0].ScoreDir;
-		phones.Send("ann", "WriteScoreCard");
-		Assert.False(File.Exists(file));
-		File.WriteAllText(file, "");
 		phones.Send("ann", "WriteScoreCard");
 		playerInfo.ScoreItem item = JsonMapper.ToObject<playerInfo.ScoreCard>(File.ReadAllText(file)).score[0];
 		Assert.Equal(1, item.status);
