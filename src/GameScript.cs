@@ -134,7 +134,7 @@ public class GameScript : MonoBehaviour {
 	public int getRound()
 	{
 		for(int i=0; i < players.players.Count; i++)
-			if(players.players[i].type == 0)
+			if(players.players[i].type == (int)type.server)
 			return players.players[i].round;
 		return 0;
 	}
@@ -390,8 +390,7 @@ public class GameScript : MonoBehaviour {
 					}
 				}
 
-		//stype = 0 => server
-		if(stype == 0)
+		if(stype == (int)type.server)
 		{
 			manager.getRPC(p1.Serialize(), (int)rpcs.detective_end,new NetworkMessageInfo());
 			
@@ -424,8 +423,7 @@ public class GameScript : MonoBehaviour {
 					}
 				}
 		Debug.Log("puzzleDrop update us"+local);
-		//stype = 0 => server
-		if(stype == 0)
+		if(stype == (int)type.server)
 		{
 			manager.getRPC(p1.Serialize(), (int)rpcs.hint_update,new NetworkMessageInfo());
 			
@@ -454,8 +452,7 @@ public class GameScript : MonoBehaviour {
 					}
 				}
 		Debug.Log("hint update us"+local);
-		//stype = 0 => server
-		if(stype == 0)
+		if(stype == (int)type.server)
 		{
 			manager.getRPC(p1.Serialize(), (int)rpcs.hint_update,new NetworkMessageInfo());
 			
@@ -478,7 +475,7 @@ public class GameScript : MonoBehaviour {
 	{
 		FoulData(local);
 		Debug.Log("Send Answer "+ local);
-		if(stype == 0)
+		if(stype == (int)type.server)
 		{
 			manager.getRPC(players.Serialize(), (int)rpcs.foul_raised,new NetworkMessageInfo());
 			
@@ -495,7 +492,7 @@ public class GameScript : MonoBehaviour {
 	{
 		FoulDataA(local);
 		Debug.Log("Send target "+ local);
-		if(stype == 0)
+		if(stype == (int)type.server)
 		{
 			manager.getRPC(players.Serialize(), (int)rpcs.foul_raised,new NetworkMessageInfo());
 			
@@ -595,8 +592,7 @@ public class GameScript : MonoBehaviour {
 	{
 		Debug.Log("Unity GameScriptFoulReinitiate");
 	
-		//stype = 0 => server
-		if(stype == 0)
+		if(stype == (int)type.server)
 		{
 			manager.getRPC(players.Serialize(), (int)rpcs.foul_reinitiate,new NetworkMessageInfo());
 			
@@ -629,8 +625,7 @@ public class GameScript : MonoBehaviour {
 	{
 		Debug.Log("Unity GameScriptFoulRaised");
 		FoulData(equation);
-		//stype = 0 => server
-		if(stype == 0)
+		if(stype == (int)type.server)
 		{
 			manager.getRPC(players.Serialize(), (int)rpcs.foul_raised,new NetworkMessageInfo());
 			
@@ -650,8 +645,7 @@ public class GameScript : MonoBehaviour {
 	public void FoulOutsideArena(string equation)
 	{
 		Debug.Log("Unity GameScriptFoulRaisedForOutsideArena");
-		//stype = 0 => server
-		if(stype == 0)
+		if(stype == (int)type.server)
 		{
 			manager.getRPC(players.Serialize(), (int)rpcs.foul_raised_b,new NetworkMessageInfo());
 			
@@ -672,8 +666,7 @@ public class GameScript : MonoBehaviour {
 		Debug.Log("Unity GameScriptFoulRaisedForNoPawn");
 		FoulDataA(equation);
 
-		//stype = 0 => server
-		if(stype == 0)
+		if(stype == (int)type.server)
 		{
 			manager.getRPC(players.Serialize(), (int)rpcs.foul_raised_a,new NetworkMessageInfo());
 			
@@ -694,8 +687,7 @@ public class GameScript : MonoBehaviour {
 	public void MasterEnd(string equation)
 	{
 		updateEquation(equation);
-		//stype = 0 => server
-		if(stype == 0)
+		if(stype == (int)type.server)
 		{
 			manager.getRPC(players.Serialize(), (int)rpcs.master_end,new NetworkMessageInfo());
 			
@@ -717,7 +709,7 @@ public class GameScript : MonoBehaviour {
 
 		Debug.Log("GAMETurnEnd called----->");
 
-		if(stype == 0)
+		if(stype == (int)type.server)
 		{
 			manager.getRPC(players.Serialize(), (int)rpcs.turn_end,new NetworkMessageInfo());
 			
@@ -738,7 +730,7 @@ public class GameScript : MonoBehaviour {
 		
 		Debug.Log("GAMEReset called----->");
 		
-		if(stype == 0)
+		if(stype == (int)type.server)
 		{
 			manager.getRPC(players.Serialize(), (int)rpcs.turn_reset,new NetworkMessageInfo());
 			
@@ -758,7 +750,7 @@ public class GameScript : MonoBehaviour {
 		
 		Debug.Log("GAMEturnchange called----->");
 		
-		if(stype == 0)
+		if(stype == (int)type.server)
 		{
 			manager.getRPC(players.Serialize(), (int)rpcs.turnchange,new NetworkMessageInfo());
 			
@@ -845,7 +837,7 @@ public class GameScript : MonoBehaviour {
 			getPlayerInfo().data.gamename = game_name;
 			getPlayerInfo().data.playername =username;
 			getPlayerInfo().data.turn = true;
-			getPlayerInfo().data.type = 0;
+			getPlayerInfo().data.type = (int)type.server;
 			getPlayerInfo().data.ScoreDir = scorepath;
 			TAG = "Server->";
 		}
@@ -854,7 +846,7 @@ public class GameScript : MonoBehaviour {
 			getPlayerInfo().data.gamename =game_name;
 			getPlayerInfo().data.playername =username;
 			getPlayerInfo().data.turn = false;
-			getPlayerInfo().data.type = 1;
+			getPlayerInfo().data.type = (int)type.client;
 			getPlayerInfo().data.ScoreDir = scorepath;
 			TAG = "Client->";
 		}
@@ -920,7 +912,7 @@ public class GameScript : MonoBehaviour {
 												JoinPlayer (p1);
 												manager.RPC ("getRPC", p1.player, players.Serialize (), (int)rpcs.turn);
 												manager.RPC ("getRPC", p1.player, players.Serialize (), (int)rpcs.turn_start);
-												if (p1.type != 0) {
+												if (p1.type != (int)type.server) {
 														manager.RPC ("getRPC", RPCMode.Server, players.Serialize (), (int)rpcs.turn_end);
 												}
 										} else {
@@ -978,7 +970,7 @@ public class GameScript : MonoBehaviour {
 	public void DisconnectPlayer(string s)
 	{
 		Debug.Log("calling disconnect for " +s);
-		if(local.type != 0)
+		if(local.type != (int)type.server)
 		{
 			manager.RPC("getRPC", RPCMode.Server,s, (int)rpcs.disconnect);
 		}		
