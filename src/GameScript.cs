@@ -40,18 +40,18 @@ public class GameScript : MonoBehaviour {
 	
 	public  static void Store()
 	{
-		Settings my_object = new Settings();
-		my_object.GameName = "DraviRia/GanitGuthi";
-		my_object.max_players = 4;
-		my_object.level = 2;
-		my_object.maxRound = 5;
-		my_object.maxNumber = 5;
+		Settings settings = new Settings();
+		settings.GameName = "DraviRia/GanitGuthi";
+		settings.max_players = 4;
+		settings.level = 2;
+		settings.maxRound = 5;
+		settings.maxNumber = 5;
 
-		string JSON = LitJson.JsonMapper.ToJson(my_object);
+		string JSON = LitJson.JsonMapper.ToJson(settings);
 		Debug.LogError("settins are "+JSON);
 		string settings_dir = toastExample.getSettingsDir();
-		FileInfo theSourceFile = new FileInfo(settings_dir+"game_settings.json");
-		StreamWriter writer  = theSourceFile.CreateText();
+		FileInfo settingsFile = new FileInfo(settings_dir+"game_settings.json");
+		StreamWriter writer  = settingsFile.CreateText();
 		writer.WriteLine(JSON);
 		writer.Close();
 		writer.Dispose();
@@ -78,7 +78,7 @@ public class GameScript : MonoBehaviour {
 	private Timer wait;
 	private Timer round;
 
-	private string pm = string.Empty;
+	private string masterName = string.Empty;
 	
 	public void exit()
 	{
@@ -92,10 +92,10 @@ public class GameScript : MonoBehaviour {
 	{
 		card.score = score;
 		string JSON = LitJson.JsonMapper.ToJson(card);
-		FileInfo theSourceFile = new FileInfo(local.ScoreDir);
-		if (theSourceFile.Directory.Exists)
+		FileInfo scoreFile = new FileInfo(local.ScoreDir);
+		if (scoreFile.Directory.Exists)
 		{
-			StreamWriter writer  = theSourceFile.CreateText();
+			StreamWriter writer  = scoreFile.CreateText();
 			writer.WriteLine(JSON);
 			writer.Close();
 			writer.Dispose();
@@ -105,21 +105,21 @@ public class GameScript : MonoBehaviour {
 	public void joinPlayerList(string json)
 	{
 		Debug.Log(TAG + "received call "+json);
-		JsonData jsonvale = LitJson.JsonMapper.ToObject(json);
-		int len = jsonvale.Count;
+		JsonData listed = LitJson.JsonMapper.ToObject(json);
+		int len = listed.Count;
 		for(int i = 0;i < players.players.Count;i++)
 		{
-			bool exists = true;
+			bool unlisted = true;
 			for(int j =0; j < len;j++)
 			{
-				Debug.Log(TAG + jsonvale[j].ToString());
-				if(jsonvale[j].ToString().Equals(players.players[i].playername))
+				Debug.Log(TAG + listed[j].ToString());
+				if(listed[j].ToString().Equals(players.players[i].playername))
 				{
-					exists  =false; //so no need to remove
+					unlisted  =false; //so no need to remove
 					break;
 				}
 			}
-			if(exists) //players hasnt been listed in the gameplayers list
+			if(unlisted) //player hasn't been listed in the game's player list
 			{
                    
 					Debug.Log(TAG + "removing player "+players.players[i].playername);
@@ -144,7 +144,7 @@ public class GameScript : MonoBehaviour {
 		bool found = false;
 		for(int i = 0; i < players.players.Count; i++)
 		{
-			if(players.players[i].playername.Equals(pm) )
+			if(players.players[i].playername.Equals(masterName) )
 			{
 				players.players[i].turn = true;
 				found = true;
@@ -208,7 +208,7 @@ public class GameScript : MonoBehaviour {
 				if(i == turn )
 				{
 					players.players[i].turn = true;
-					this.pm = players.players[i].playername;
+					this.masterName = players.players[i].playername;
 					players.players[i].answer = 3;
 				}
 				else
@@ -235,11 +235,11 @@ public class GameScript : MonoBehaviour {
 		
 	}
 	
-	public void gameWon(string player1)
+	public void gameWon(string playername)
 	{
 		for(int i = 0; i < players.players.Count; i++)
 				{
-					if(players.players[i].playername.Equals(player1))
+					if(players.players[i].playername.Equals(playername))
 					{
 						players.players[i].turn = true;
 					}
@@ -379,9 +379,9 @@ public class GameScript : MonoBehaviour {
 		
 	}
 
-	public void Attempt(string local)
+	public void Attempt(string json)
 	{
-		playerInfo.PlayerData p1 = LitJson.JsonMapper.ToObject<playerInfo.PlayerData>(local);
+		playerInfo.PlayerData p1 = LitJson.JsonMapper.ToObject<playerInfo.PlayerData>(json);
 		for(int i = 0; i < players.players.Count; i++)
 				{
 					if(p1.id == players.players[i].id)
@@ -412,9 +412,9 @@ public class GameScript : MonoBehaviour {
 	
 	
 	
-	public void puzzleDrop(string local)
+	public void puzzleDrop(string json)
 	{
-		playerInfo.PlayerData p1 = LitJson.JsonMapper.ToObject<playerInfo.PlayerData>(local);
+		playerInfo.PlayerData p1 = LitJson.JsonMapper.ToObject<playerInfo.PlayerData>(json);
 		for(int i = 0; i < players.players.Count; i++)
 				{
 					if(p1.id == players.players[i].id)
@@ -422,7 +422,7 @@ public class GameScript : MonoBehaviour {
 						players.players[i].puz = p1.puz;
 					}
 				}
-		Debug.Log("puzzleDrop update us"+local);
+		Debug.Log("puzzleDrop update us"+json);
 		if(stype == (int)type.server)
 		{
 			manager.getRPC(p1.Serialize(), (int)rpcs.hint_update,new NetworkMessageInfo());
@@ -441,9 +441,9 @@ public class GameScript : MonoBehaviour {
 		
 	}
 
-	public void HintUpdate(string local)
+	public void HintUpdate(string json)
 	{
-		playerInfo.PlayerData p1 = LitJson.JsonMapper.ToObject<playerInfo.PlayerData>(local);
+		playerInfo.PlayerData p1 = LitJson.JsonMapper.ToObject<playerInfo.PlayerData>(json);
 		for(int i = 0; i < players.players.Count; i++)
 				{
 					if(p1.id == players.players[i].id)
@@ -451,7 +451,7 @@ public class GameScript : MonoBehaviour {
 						players.players[i].hints = p1.hints;
 					}
 				}
-		Debug.Log("hint update us"+local);
+		Debug.Log("hint update us"+json);
 		if(stype == (int)type.server)
 		{
 			manager.getRPC(p1.Serialize(), (int)rpcs.hint_update,new NetworkMessageInfo());
@@ -471,10 +471,10 @@ public class GameScript : MonoBehaviour {
 	}
 	
 	
-	public void SendAnswer(string local)
+	public void SendAnswer(string data)
 	{
-		FoulData(local);
-		Debug.Log("Send Answer "+ local);
+		FoulData(data);
+		Debug.Log("Send Answer "+ data);
 		if(stype == (int)type.server)
 		{
 			manager.getRPC(players.Serialize(), (int)rpcs.foul_raised,new NetworkMessageInfo());
@@ -488,10 +488,10 @@ public class GameScript : MonoBehaviour {
 	}
 	
 	
-	public void SendTarget(string local)
+	public void SendTarget(string data)
 	{
-		FoulDataA(local);
-		Debug.Log("Send target "+ local);
+		FoulDataA(data);
+		Debug.Log("Send target "+ data);
 		if(stype == (int)type.server)
 		{
 			manager.getRPC(players.Serialize(), (int)rpcs.foul_raised,new NetworkMessageInfo());
@@ -793,44 +793,44 @@ public class GameScript : MonoBehaviour {
 		string game_name = uinterface.getMessage (3);
 		string username = uinterface.getMessage (4);
 		string gamepath = uinterface.getMessage (2);
-		int nn = -1;
-		DirectoryInfo gameInfo = new DirectoryInfo(gamepath+username);
-		if(!gameInfo.Exists)
+		int last = -1;
+		DirectoryInfo userFolder = new DirectoryInfo(gamepath+username);
+		if(!userFolder.Exists)
 		{
-			gameInfo.Create();
+			userFolder.Create();
 		}
-		DirectoryInfo[] cdirs = gameInfo.GetDirectories();
+		DirectoryInfo[] cdirs = userFolder.GetDirectories();
 		foreach (DirectoryInfo dir in cdirs) 
 		{
 			string ss = dir.Name;
-			int nnn = int.Parse(ss);
-			if(nnn > nn)
+			int number = int.Parse(ss);
+			if(number > last)
 			{
-				nn = nnn;
+				last = number;
 			}
 		}
-		DirectoryInfo theSourceFolder = new DirectoryInfo(gameInfo.FullName+"/"+ (nn+1));
-		if(!theSourceFolder.Exists)
+		DirectoryInfo gameFolder = new DirectoryInfo(userFolder.FullName+"/"+ (last+1));
+		if(!gameFolder.Exists)
 		{
-			theSourceFolder.Create();
+			gameFolder.Create();
 		}
-		nn  = -1;
+		last  = -1;
 			
-		FileInfo[] theSourceFiles = theSourceFolder.GetFiles("*.json");
+		FileInfo[] theSourceFiles = gameFolder.GetFiles("*.json");
 		foreach (FileInfo source in theSourceFiles) 
 		{
 			
 			string ss = Path.GetFileNameWithoutExtension(source.Name);
-			int nnn = int.Parse(ss);
-			if(nnn > nn)
+			int number = int.Parse(ss);
+			if(number > last)
 			{
-				nn = nnn;
+				last = number;
 			}
 		}
-		string scorepath = theSourceFolder.FullName + "/" +(nn+1)+".json";
+		string scorepath = gameFolder.FullName + "/" +(last+1)+".json";
 		
 		
-		Debug.LogError ("aaaaaaaaaaaaa :"+ gameInfo.FullName+":"+ theSourceFolder.FullName+":"+scorepath);
+		Debug.LogError ("aaaaaaaaaaaaa :"+ userFolder.FullName+":"+ gameFolder.FullName+":"+scorepath);
 		Debug.LogError("Gam,e name is "+ game_name + ":"+username );
 		if(stype == (int)type.server)
 		{
