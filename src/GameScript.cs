@@ -799,11 +799,9 @@ public class GameScript : MonoBehaviour {
 		{
 			userFolder.Create();
 		}
-		DirectoryInfo[] cdirs = userFolder.GetDirectories();
-		foreach (DirectoryInfo dir in cdirs) 
+		foreach (DirectoryInfo dir in userFolder.GetDirectories()) 
 		{
-			string ss = dir.Name;
-			int number = int.Parse(ss);
+			int number = int.Parse(dir.Name);
 			if(number > last)
 			{
 				last = number;
@@ -816,12 +814,10 @@ public class GameScript : MonoBehaviour {
 		}
 		last  = -1;
 			
-		FileInfo[] theSourceFiles = gameFolder.GetFiles("*.json");
-		foreach (FileInfo source in theSourceFiles) 
+		foreach (FileInfo scoreFile in gameFolder.GetFiles("*.json")) 
 		{
 			
-			string ss = Path.GetFileNameWithoutExtension(source.Name);
-			int number = int.Parse(ss);
+			int number = int.Parse(Path.GetFileNameWithoutExtension(scoreFile.Name));
 			if(number > last)
 			{
 				last = number;
@@ -875,7 +871,7 @@ public class GameScript : MonoBehaviour {
 		NetworkPlayer sender = info.sender;
 		playerInfo.PlayerData p1  = playerInfo.PlayerData.Deserialize(xml);
 		p1.player = sender;
-		p1.id = (int.Parse (sender.ToString ()));
+		p1.id = int.Parse (sender.ToString ());
 		string res_level = uinterface.getMessage(7);
 		string num_max = uinterface.getMessage(8);
 		Debug.Log(TAG + "sender is "+ sender + ":"+p1.id+":"+res_level+":"+num_max);
@@ -1057,7 +1053,7 @@ public class GameScript : MonoBehaviour {
 	{
 		Debug.Log("TIMEOUT completed moving bot"+local.DetectiveTimeOut+":"+local.MasterTimeOut);
 		manager.RPC("getRPC",RPCMode.All,players.Serialize(),(int)rpcs.detective_start);
-		wait = new Timer("TIMEOUT ",((local.DetectiveTimeOut+1000)/1000));
+		wait = new Timer("TIMEOUT ",(local.DetectiveTimeOut+1000)/1000);
 		wait.function += new Timer.onTimer(TimeOut);
 		if(players.players.Count == 1)
 		{
